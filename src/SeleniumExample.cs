@@ -1,9 +1,9 @@
 using System;
 using System.Text;
 using NUnit.Framework;
-using NUnit.Framework.SyntaxHelpers;
 using OpenQA.Selenium;
 using OpenQA.Selenium.Firefox;
+using OpenQA.Selenium.Support.UI;
 
 namespace SeleniumTest
 {
@@ -19,7 +19,7 @@ namespace SeleniumTest
             _driver = new FirefoxDriver();
             // The implicit wait also applies to FindElements, so a page with no matching tags
             // waits the full 30 seconds before returning an empty list.
-            _driver.Manage().Timeouts().ImplicitlyWait(TimeSpan.FromSeconds(30));
+            _driver.Manage().Timeouts().ImplicitWait = TimeSpan.FromSeconds(30);
         }
 
         /// <summary>
@@ -27,20 +27,23 @@ namespace SeleniumTest
         /// </summary>
         public void StartJavascriptDisabledDriver()
         {
-            FirefoxProfile firefoxProfile = new FirefoxProfile();
-            firefoxProfile.SetPreference("javascript.enabled", false);
-            _noJavaScriptDriver = new FirefoxDriver(firefoxProfile);
-            _noJavaScriptDriver.Manage().Timeouts().ImplicitlyWait(TimeSpan.FromSeconds(30));
+            FirefoxOptions firefoxOptions = new FirefoxOptions();
+            firefoxOptions.SetPreference("javascript.enabled", false);
+            _noJavaScriptDriver = new FirefoxDriver(firefoxOptions);
+            _noJavaScriptDriver.Manage().Timeouts().ImplicitWait = TimeSpan.FromSeconds(30);
         }
 
         [Test]
         public void SearchResults_ShouldHaveCorrectPageTitle()
         {
             _driver.Navigate().GoToUrl("http://www.sample-blog.example");
+            var homePageTitle = _driver.Title;
 
             var searchBox = _driver.FindElement(By.Name("searchValue"));
             searchBox.SendKeys("moq");
             searchBox.Submit();
+            // Submit only starts the form's navigation, so wait for the results page's title.
+            new WebDriverWait(_driver, TimeSpan.FromSeconds(30)).Until(d => d.Title != "" && d.Title != homePageTitle);
            
             Assert.AreEqual("Sample Blog - Search Results - moq", _driver.Title);
         }
@@ -116,7 +119,7 @@ namespace SeleniumTest
             stringBuilder.Append(DateTime.Now.ToString("yyyy-MM-dd HH_mm_ss"));
             stringBuilder.Append(".png");
 
-            screenshot.SaveAsFile(stringBuilder.ToString(), System.Drawing.Imaging.ImageFormat.Png);
+            screenshot.SaveAsFile(stringBuilder.ToString(), ScreenshotImageFormat.Png);
         }
 
         [TearDown]
