@@ -5,12 +5,12 @@ from html import escape
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qs, urlsplit
 
-POSTS = ['Mocking with Moq', 'Moq and NUnit side by side', 'Selenium WebDriver basics', 'Continuous integration']
+POSTS = ['Mocking with Moq', 'Moq and NUnit', 'Selenium WebDriver']
 PAGE = '''<html><head><title>%s</title>
 <script src="/Zip/ZipThis?Path=/Content/js/googleTracking.min.js"></script>
 <script src="/Zip/ZipThis?Path=/Content/js/googleAnalytics.min.js"></script></head>
 <body><noscript><table><tr><td>This site is best viewed with JavaScript enabled.</td></tr></table></noscript>
-<form action="/Search"><input name="searchValue"><input type="submit" value="Search"></form>%s</body></html>'''
+<form action="/Search"><input name="searchValue"></form>%s</body></html>'''
 
 
 class Blog(BaseHTTPRequestHandler):
