@@ -125,15 +125,18 @@ namespace SeleniumTest
         [TearDown]
         public void FixtureTearDown()
         {
-            // Close runs after every test, so each test's browser is shut before the next SetUp
+            // Quit runs after every test, so each test's browser and driver are shut before the next SetUp
             // opens a new one.
             if (_driver != null)
-                _driver.Close();
+                _driver.Quit();
 
             // This driver only exists once the JavaScript-disabled test has started it, so it can
             // still be null here.
             if (_noJavaScriptDriver != null)
-                _noJavaScriptDriver.Close();
+            {
+                _noJavaScriptDriver.Quit();
+                _noJavaScriptDriver = null;
+            }
         }
     }
 }

@@ -5,7 +5,7 @@ using NUnit.Framework;
 namespace SeleniumTest
 {
     [TestFixture]
-    public class SaveScreenShotTest
+    public class SeleniumExampleTest
     {
         [Test]
         public void SaveScreenShot_WritesDatedPng()
@@ -28,6 +28,25 @@ namespace SeleniumTest
             var header = File.ReadAllBytes(written[0]).Take(8);
             File.Delete(written[0]);
             Assert.That(header, Is.EqualTo(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }));
+        }
+
+        [Test]
+        public void FixtureTearDown_QuitsEachDriverOnce()
+        {
+            var drivers = RunningDrivers();
+            var fixture = new SeleniumExample();
+            fixture.Setup();
+            fixture.StartJavascriptDisabledDriver();
+            fixture.FixtureTearDown();
+            fixture.Setup();
+            fixture.FixtureTearDown();
+
+            Assert.That(RunningDrivers(), Is.EqualTo(drivers));
+        }
+
+        private static int RunningDrivers()
+        {
+            return Directory.GetDirectories("/proc").Count(p => File.Exists(p + "/cmdline") && File.ReadAllText(p + "/cmdline").Contains("geckodriver"));
         }
     }
 }
